@@ -1,0 +1,48 @@
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Interactivity;
+
+namespace AccessMonitorDataManager.Helpers.Behaviors
+{
+  /// <summary>
+  /// Runs Command when Enter is pressed on the attached element; the command always receives a null
+  /// parameter.
+  /// </summary>
+  public class EnterKeyDownBehavior : Behavior<FrameworkElement>
+  {
+    public static readonly DependencyProperty CommandProperty = DependencyProperty.Register(
+      nameof(Command),
+      typeof(ICommand),
+      typeof(EnterKeyDownBehavior),
+      new PropertyMetadata(null));
+
+    public ICommand Command
+    {
+      get => (ICommand) GetValue(CommandProperty);
+      set => SetValue(CommandProperty, value);
+    }
+
+    protected override void OnAttached()
+    {
+      AssociatedObject.KeyDown += OnKeyDown;
+      base.OnAttached();
+    }
+
+    protected override void OnDetaching()
+    {
+      AssociatedObject.KeyDown -= OnKeyDown;
+      base.OnDetaching();
+    }
+
+    private void OnKeyDown(object sender, KeyEventArgs e)
+    {
+      if (e.Key == Key.Return && Command != null)
+      {
+        // Marking the key handled stops the Enter press from also reaching parent elements or a
+        // default button.
+        e.Handled = true;
+        Command.Execute(null);
+      }
+    }
+  }
+}

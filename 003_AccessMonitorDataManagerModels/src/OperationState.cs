@@ -1,0 +1,25 @@
+namespace AccessMonitorDataManager.Models
+{
+    /// <summary>
+    /// None is the zero value, so an unset state reads as None.
+    /// </summary>
+    public enum OperationState
+    {
+        None,
+        WaitingFirstTime,
+        WaitingSecondTime,
+        Scanning,
+        BeforeFingerConfirmation,
+        NFCFinding,
+        NFCBeforeWrite,
+        NFCProgramming,
+        RFIDCardFinding,
+        RFIDCardBeforeRead,
+        RFIDCardProgramming,
+        RFIDCardOverriding,
+        FingerprintFinding,
+        Success,
+        Error,
+        Saving
+    }
+}

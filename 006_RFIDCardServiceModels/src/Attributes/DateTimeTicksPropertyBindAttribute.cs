@@ -1,0 +1,39 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Web.Mvc;
+
+namespace RFIDCardService.Models.Attributes
+{
+    /// <summary>
+    /// Class DateTimeTicksPropertyBindAttribute.
+    /// Implements the <see cref="System.Web.Mvc.PropertyBindAttribute" />
+    /// </summary>
+    /// <seealso cref="System.Web.Mvc.PropertyBindAttribute" />
+    public class DateTimeTicksPropertyBindAttribute : PropertyBindAttribute
+    {
+        ///<inheritdoc/>
+        public override bool BindProperty(ControllerContext controllerContext, ModelBindingContext bindingContext, PropertyDescriptor propertyDescriptor)
+        {
+            var result = false;
+            var rawValue = bindingContext.ValueProvider.GetValue(propertyDescriptor.Name);
+            if (rawValue != null)
+            {
+                // Only the first submitted value for the property name is read.
+                var rawttrValue = (string[])rawValue.RawValue;
+                var errorCultureResult = rawttrValue.First();
+
+                // The value must be a whole tick count. Text that does not parse leaves the
+                // property unset and returns false. A count outside the DateTime range throws.
+                if (long.TryParse(errorCultureResult, out var ticks))
+                {
+                    var date = new DateTime(ticks);
+                    propertyDescriptor.SetValue(bindingContext.Model, date);
+                    result = true;
+                }
+            }
+
+            return result;
+        }
+    }
+}
