@@ -21,7 +21,22 @@ namespace AccessMonitorDataManager.Models
         UnknownError,
         InvalidTemplate,
         ValidTemplate,
-        SavingModel
+        SavingModel,
+        BufferClearing,
+        FingerAbsent,
+        FingerPresented,
+        FingerRemoved,
+        TemplateCreating,
+        TemplateCreatedSuccessfully,
+        TemplateAbsent,
+        FingerprintCapturingError,
+        RecognitionFailed,
+        RecognitionError,
+        RegistrationError,
+        WaitForFinger,
+        WaitForRecognition,
+        DeviceError,
+        PortError
     }
 
     /// <summary>
@@ -38,16 +53,16 @@ namespace AccessMonitorDataManager.Models
         /// <summary>
         /// Ошибка работы с устройством распознавания отпечатков
         /// </summary>
-        DeviceError,
+        PortError,
 
         /// <summary>
         /// Проблема с пальцем (он размазан по сканеру или из него не хватает важных признаков)
         /// </summary>
-        FingerError,
+        RecognitionError,
 
         /// <summary>
         /// Отменено пользователем
         /// </summary>
-        Cancel
+        Canceled
     }
 }

@@ -20,6 +20,22 @@ namespace AccessMonitorDataManager.Models
         FingerprintFinding,
         Success,
         Error,
-        Saving
+        Saving,
+        Running,
+        RecognitionWaitingDevice,
+        RecognitionPreparing,
+        RecognitionPutTheFinger,
+        RecognitionTakingOfFinger,
+        SecondRecognitionConfirmation,
+        RecognitionTiming,
+        RecognitionSuccessful,
+        RecognitionError,
+        NFCWaitingDevice,
+        NFCOperation,
+        NFCRead,
+        RFIDCardWaitingDevice,
+        RFIDCardReading,
+        RFIDCardOverride,
+        RFIDCardError
     }
 }

@@ -62,7 +62,7 @@ namespace AccessMonitorDataManager.ViewModels
             logger.Info(e.AuthState.ToString());
 
             // Only a successful logout clears the name; every state change is still logged.
-            if (e.AuthState == AuthState.LogOutSuccess) { Login = string.Empty; }
+            if (e.AuthState == AuthState.NotAuthorized) { Login = string.Empty; }
         }
 
         #region public commands

@@ -68,8 +68,8 @@ namespace AccessMonitorDataManager.ViewModels
             new List<SortValueObject<NFCSortValues>>()
             {
                 new SortValueObject<NFCSortValues>(NFCSortValues.Any, Resources.NFCAnyString),
-                new SortValueObject<NFCSortValues>(NFCSortValues.WithNFC, Resources.NFCWithString),
-                new SortValueObject<NFCSortValues>(NFCSortValues.WithoutNFC, Resources.NFCWithoutString)
+                new SortValueObject<NFCSortValues>(NFCSortValues.With, Resources.NFCWithString),
+                new SortValueObject<NFCSortValues>(NFCSortValues.Without, Resources.NFCWithoutString)
             };
 
         private EmployeesData employeesData;

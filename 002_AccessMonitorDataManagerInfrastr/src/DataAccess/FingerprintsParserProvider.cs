@@ -85,7 +85,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
         /// </summary>
         public async Task<FingerprintRecognizeResult> StartRecognizing([AllowNull] CancellationToken token)
         {
-            this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.Initializing);
+            this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.BufferClearing);
             FingerprintRecognizeResult returnValue = new FingerprintRecognizeResult();
             // Canceled is the default because a canceled or unmet finger wait leaves the chain
             // without setting any other result.
@@ -124,8 +124,8 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
                                                             // sensor kept the model built by the previous step.
                                                             if (!await this.GetFingerprintModel())
                                                             {
-                                                                this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerprintCreatingFailed);
-                                                                returnValue.RecognizeResult = RecognizeResult.Error;
+                                                                this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.TemplateAbsent);
+                                                                returnValue.RecognizeResult = RecognizeResult.RecognitionError;
                                                             }
                                                             else
                                                             {
@@ -139,57 +139,57 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
                                                                 }
                                                                 else
                                                                 {
-                                                                    returnValue.RecognizeResult = RecognizeResult.FingerNotRecognized;
+                                                                    returnValue.RecognizeResult = RecognizeResult.RecognitionError;
                                                                 }
 
                                                                 this.serialPortHelper.ClosePort();
-                                                                this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerprintReadingDone);
+                                                                this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.TemplateCreatedSuccessfully);
                                                             }
                                                         }
                                                         else
                                                         {
-                                                            this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerprintSavingFailed);
-                                                            returnValue.RecognizeResult = RecognizeResult.Error;
+                                                            this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerprintCapturingError);
+                                                            returnValue.RecognizeResult = RecognizeResult.RecognitionError;
                                                         }
                                                     }
                                                     else
                                                     {
-                                                        this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerprintSavingFailed);
-                                                        returnValue.RecognizeResult = RecognizeResult.Error;
+                                                        this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerprintCapturingError);
+                                                        returnValue.RecognizeResult = RecognizeResult.RecognitionError;
                                                     }
                                                 }
                                             }
                                         }
                                         else
                                         {
-                                            this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerprintSavingFailed);
-                                            returnValue.RecognizeResult = RecognizeResult.Error;
+                                            this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerprintCapturingError);
+                                            returnValue.RecognizeResult = RecognizeResult.RecognitionError;
                                         }
                                     }
                                     else
                                     {
-                                        this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerprintSavingFailed);
-                                        returnValue.RecognizeResult = RecognizeResult.Error;
+                                        this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerprintCapturingError);
+                                        returnValue.RecognizeResult = RecognizeResult.RecognitionError;
                                     }
                                 }
                             }
                         }
                         else
                         {
-                            this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerprintSavingFailed);
+                            this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerprintCapturingError);
                         }
                     }
                 }
                 else
                 {
-                    this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.NotConnected);
+                    this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.DeviceError);
                 }
             }
             catch (SystemException sex)
             {
                 this.logger.Error(sex);
-                this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.NotConnected);
-                returnValue.RecognizeResult = RecognizeResult.Error;
+                this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.DeviceError);
+                returnValue.RecognizeResult = RecognizeResult.PortError;
             }
 
             return returnValue;
@@ -215,13 +215,13 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
                     if (isHaveToPutFinger)
                     {
                         this.RaiseFingerprintsDeviceState(isNeedConfirmation
-                            ? FingerprintsDeviceState.FingerprintConfirmation
-                            : FingerprintsDeviceState.FingerprintReading);
+                            ? FingerprintsDeviceState.FingerAbsent
+                            : FingerprintsDeviceState.FingerAbsent);
                     }
                     else
                     {
-                        this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerRemoveRequest);
-                        this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerprintRemoved);
+                        this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerPresented);
+                        this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerRemoved);
                     }
 
                     do
@@ -246,7 +246,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
         /// </summary>
         private async Task<bool> SaveFingerprintsToSlot(byte slot)
         {
-            this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerprintSaving);
+            this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerRecognized);
             bool returnValue = await this.SaveFingerpint(slot);
             return returnValue;
         }

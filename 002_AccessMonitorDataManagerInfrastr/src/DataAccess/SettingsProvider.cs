@@ -136,6 +136,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
 
                 var tempProtectedString = JsonConvert.SerializeObject(cache).Protect();
 
+                Directory.CreateDirectory(Path.GetDirectoryName(fullPath));
                 File.WriteAllText(fullPath, tempProtectedString);
 
                 return;

@@ -1,16 +1,16 @@
 namespace AccessMonitorDataManager.Models.Enums
 {
     /// <summary>
-    /// Free is the zero value, so an unset process reads as Free.
+    /// None is the zero value, so an unset process reads as None.
     /// </summary>
     public enum ProcessType
     {
-        Free,
-        ShowQRCode,
-        AddFingerprint,
-        CreateUpdateNFC,
-        AddOverrideRFID,
-        ShowFingerprintList
+        None,
+        QRGeneration,
+        HandRecognition,
+        NFCOperation,
+        RFIDCardOperation,
+        FingerprintList
     }
 
     public enum OperationResult

@@ -4,8 +4,8 @@ namespace AccessMonitorDataManager.Models.EventArgs
 {
     public enum AuthState
     {
-        LoggedIn,
-        LoggedOut
+        Authorized,
+        NotAuthorized
     }
 
     public class AuthStateChangedEventArgs : System.EventArgs

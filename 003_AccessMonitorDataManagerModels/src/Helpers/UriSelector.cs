@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using NullGuard;
 
 namespace AccessMonitorDataManager.Models.Helpers
@@ -7,9 +8,10 @@ namespace AccessMonitorDataManager.Models.Helpers
     public static class UriSelector
     {
         /// <summary>
-        /// Builds a new Uri from the PRODUCTION entry on every read.
+        /// Builds a new Uri on every read from the entry of the run mode that the "RunMode" setting
+        /// names, PRODUCTION when none is set.
         /// </summary>
         public static Uri GetUriBasedOnRunMode
-            => new Uri(Constants.GetUriByRunModeName["PRODUCTION"]);
+            => new Uri(Constants.GetUriByRunModeName[ConfigurationManager.AppSettings["RunMode"] ?? "PRODUCTION"]);
     }
 }

@@ -3,6 +3,8 @@ using RFIDCardService.Models.Entities;
 
 namespace RFIDCardService.Models.Models
 {
+    using Admission = RFIDCardService.Models.Entities.Admission;
+
     public class EnabledAdmsissions
     {
         /// <summary>

@@ -58,12 +58,12 @@ namespace AccessMonitorDataManager.Controls.Dialogs
         {
             // "No" is reported as Cancel. TrySetResult makes any click after the first a no-op
             // instead of an exception.
-            DismissTaskSource.TrySetResult(new DialogResult(){OperationResult = OperationResult.Cancel });
+            DismissTaskSource.TrySetResult(new DialogResult(){OperationResult = OperationResult.Canceled });
         }
 
         private void OnAcceptClick(object sender, RoutedEventArgs routedEventArgs)
         {
-            DismissTaskSource.TrySetResult(new DialogResult(){OperationResult = OperationResult.Ok });
+            DismissTaskSource.TrySetResult(new DialogResult(){OperationResult = OperationResult.Yes });
         }
     }
 }

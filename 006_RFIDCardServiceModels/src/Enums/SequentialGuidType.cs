@@ -1,0 +1,12 @@
+namespace RFIDCardService.Models
+{
+    /// <summary>
+    /// Where SequentialGuidGenerator puts the timestamp bytes of a new GUID.
+    /// </summary>
+    public enum SequentialGuidType
+    {
+        SequentialAsString,
+        SequentialAsBinary,
+        SequentialAtEnd
+    }
+}
