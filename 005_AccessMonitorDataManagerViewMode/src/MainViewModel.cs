@@ -1,12 +1,13 @@
 using AccessMonitorDataManager.Infrastructure.Core;
 using AccessMonitorDataManager.Infrastructure.Core.Interfaces;
+using RequestSender = AccessMonitorDataManager.Infrastructure.Core.RequestSender;
 using AccessMonitorDataManager.Infrastructure.DataAccess;
 using AccessMonitorDataManager.Infrastructure.DataAccess.Interfaces;
 using AccessMonitorDataManager.Infrastructure.Extensions;
 using AccessMonitorDataManager.Models;
 using AccessMonitorDataManager.Models.Enums;
 using AccessMonitorDataManager.Models.EventArgs;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Prism.Commands;
 using Prism.Regions;
 using RFIDCardService.Models.Api;

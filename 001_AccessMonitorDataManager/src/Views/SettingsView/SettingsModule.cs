@@ -1,6 +1,6 @@
 using System;
 using AccessMonitorDataManager.ViewModels;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Modularity;
 using Prism.Regions;
 
