@@ -313,8 +313,8 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
 
                 // The loop ends on the first non-blank read or when count reaches exactly 3000.
                 // Count grows by 100 per pass whatever the delay, so there are at most 30 passes:
-                // about 3 s with the 100 ms delay, about 15 s with 500 ms. ReadExisting returns
-                // only what has arrived so far.
+                // about 3 s with the 100 ms delay, about 15 s with 500 ms. Only what has arrived so
+                // far is read; nothing arrived reads as empty.
                 while (flagIsDataNotReceived)
                 {
                     //ждём данные приходя на строку
@@ -324,7 +324,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
                     count += 100;
 
                     //пытаемся прочитать запись из потока COM порта
-                    stringResult = serialPort.ReadExisting();
+                    stringResult = serialPort.BytesToRead > 0 ? serialPort.ReadExisting() : string.Empty;
 
                     //если запись не пуста или счётчик выходит за рамки таймаута
                     if (count == 3000 || !string.IsNullOrWhiteSpace(stringResult))
