@@ -712,6 +712,7 @@ namespace AccessMonitorDataManager.ViewModels
                             var recognitionResult = await fingerprintsProvider.StartRecognizing(recognitionCTS.Token);
 
                             recognitionCTS.Dispose();
+                            recognitionCTS = null;
                             IsCancelButtonEnabled = true;
 
                             switch (recognitionResult.RecognizeResult)
@@ -908,6 +909,7 @@ namespace AccessMonitorDataManager.ViewModels
                                     finally
                                     {
                                         recognitionCTS?.Dispose();
+                                        recognitionCTS = null;
                                         IsCancelButtonEnabled = true;
                                     }
                                 }
@@ -1033,6 +1035,7 @@ namespace AccessMonitorDataManager.ViewModels
                             finally
                             {
                                 recognitionCTS?.Dispose();
+                                recognitionCTS = null;
                             }
                         }
                         else

@@ -5,8 +5,8 @@ using System.Windows.Interactivity;
 namespace AccessMonitorDataManager.Helpers.Behaviors
 {
   /// <summary>
-  /// Runs Command when Enter is pressed on the attached element; the command always receives a null
-  /// parameter.
+  /// Runs Command when Enter is pressed on the attached element and the command can execute; the
+  /// command always receives a null parameter.
   /// </summary>
   public class EnterKeyDownBehavior : Behavior<FrameworkElement>
   {
@@ -36,7 +36,9 @@ namespace AccessMonitorDataManager.Helpers.Behaviors
 
     private void OnKeyDown(object sender, KeyEventArgs e)
     {
-      if (e.Key == Key.Return && Command != null)
+      // CanExecute is asked first, as a disabled button would be, because a command's Execute does
+      // not ask it.
+      if (e.Key == Key.Return && Command != null && Command.CanExecute(null))
       {
         // Marking the key handled stops the Enter press from also reaching parent elements or a
         // default button.

@@ -1,6 +1,7 @@
 namespace AccessMonitorDataManager.Views.MainView
 {
     using System;
+    using System.ComponentModel;
     using System.Diagnostics.CodeAnalysis;
     using System.Windows;
     using System.Windows.Controls;
@@ -14,6 +15,7 @@ namespace AccessMonitorDataManager.Views.MainView
     public partial class MainView
     {
         private readonly ILogger logger;
+        private readonly MainViewModel viewModel;
 
         [SuppressMessage("Microsoft.Globalization", "CA1303:Do not pass literals as localized parameters",
             MessageId = "System.Windows.Controls.TextBlock.set_Text(System.String)")]
@@ -31,10 +33,44 @@ namespace AccessMonitorDataManager.Views.MainView
 
             InitializeComponent();
             DataContext = viewModel;
+            this.viewModel = viewModel;
             this.logger = logger;
             // The version comes from the main window's assembly, so the shell's version is shown,
             // not this module's.
             VersionTextBlock.Text = $"v. {Application.Current.MainWindow.GetType().Assembly.GetName().Version}";
+
+            // Runs on every arrival of the view; the view model decides what to load.
+            Loaded += (sender, e) =>
+            {
+                viewModel.OnLoadedCommand.Execute(null);
+                UpdateFocusState();
+            };
+            viewModel.PropertyChanged += OnViewModelPropertyChanged;
+        }
+
+        private void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(MainViewModel.IsFingerprintListVisible)
+                || e.PropertyName == nameof(MainViewModel.IsQRCodeVisible)
+                || e.PropertyName == nameof(MainViewModel.OperationState))
+            {
+                UpdateFocusState();
+            }
+        }
+
+        /// <summary>
+        /// Moves the FocusTabNavigation group to the state of what the view model shows; the group's
+        /// handler then moves the focus.
+        /// </summary>
+        private void UpdateFocusState()
+        {
+            string stateName = viewModel.IsFingerprintListVisible ? "FingerprintListState"
+                : viewModel.IsQRCodeVisible ? "QRCodeState"
+                : viewModel.OperationState != Models.OperationState.None ? "OperationState"
+                : "DefaultState";
+
+            // The group is declared on the root grid, the content of this control.
+            VisualStateManager.GoToElementState((FrameworkElement)Content, stateName, false);
         }
 
         private void OnCurrentStateChanged(object sender, VisualStateChangedEventArgs e)
