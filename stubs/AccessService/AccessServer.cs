@@ -246,10 +246,10 @@ namespace AccessService
         {
             const string scheme = "Bearer ";
             if (header != null && header.StartsWith(scheme, StringComparison.OrdinalIgnoreCase)
-                && accessTokens.TryGetValue(header.Substring(scheme.Length).Trim(), out var session)
-                && session.Expires > DateTime.Now)
+                && accessTokens.TryGetValue(header.Substring(scheme.Length).Trim(), out var grant)
+                && grant.Expires > DateTime.Now)
             {
-                return session.User;
+                return grant.User;
             }
 
             throw new Refusal(401, Message("Authorization has been denied for this request."));
