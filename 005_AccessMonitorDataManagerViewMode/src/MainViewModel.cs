@@ -255,6 +255,7 @@ namespace AccessMonitorDataManager.ViewModels
                 {
                     OnPropertyChanged(() => EmployeeSelected);
                     OnPropertyChanged(() => NFCDataExists);
+                    OnPropertyChanged(() => QRData);
                     StartRecognizeCommand.RaiseCanExecuteChanged();
                     AddRFIDCardCommand.RaiseCanExecuteChanged();
                 }

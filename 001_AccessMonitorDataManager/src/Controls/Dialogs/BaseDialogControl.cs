@@ -3,6 +3,7 @@ using AccessMonitorDataManager.Models;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace AccessMonitorDataManager.Controls.Dialogs
 {
@@ -12,15 +13,29 @@ namespace AccessMonitorDataManager.Controls.Dialogs
     /// </summary>
     public abstract class BaseDialogControl<T> : Control, IDialog<T>
     {
+        protected BaseDialogControl()
+        {
+            // The keyboard focus moves into the dialog each time it is shown and stays among its
+            // parts, so keys answer the dialog and not the view under it.
+            Focusable = false;
+            KeyboardNavigation.SetTabNavigation(this, KeyboardNavigationMode.Cycle);
+            KeyboardNavigation.SetDirectionalNavigation(this, KeyboardNavigationMode.Cycle);
+            Loaded += (sender, e) => MoveFocus(new TraversalRequest(FocusNavigationDirection.First));
+        }
+
         protected TaskCompletionSource<DialogResult> DismissTaskSource { get; private set; }
 
         public async Task<DialogResult> ShowAsync(T parameter)
         {
-            DismissTaskSource = new TaskCompletionSource<DialogResult>();
-
             // The shell's content is a grid, so the dialog covers the whole window.
             var host = (Panel)Application.Current.MainWindow.Content;
-            host.Children.Add(this);
+
+            // A dialog already shown is not added again; its caller waits for the same answer.
+            if (DismissTaskSource == null || DismissTaskSource.Task.IsCompleted)
+            {
+                DismissTaskSource = new TaskCompletionSource<DialogResult>();
+                host.Children.Add(this);
+            }
 
             DialogResult result = await DismissTaskSource.Task;
 

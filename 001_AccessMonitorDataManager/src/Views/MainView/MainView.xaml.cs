@@ -54,7 +54,16 @@ namespace AccessMonitorDataManager.Views.MainView
                 || e.PropertyName == nameof(MainViewModel.IsQRCodeVisible)
                 || e.PropertyName == nameof(MainViewModel.OperationState))
             {
-                UpdateFocusState();
+                // The device raises its states from pool threads; the visual state moves on the
+                // view's own thread.
+                if (Dispatcher.CheckAccess())
+                {
+                    UpdateFocusState();
+                }
+                else
+                {
+                    Dispatcher.BeginInvoke((Action)UpdateFocusState);
+                }
             }
         }
 
