@@ -105,9 +105,8 @@ namespace AccessMonitorDataManager.Helpers.Behaviors
           // Unhooking first keeps the inbound write from echoing back to the view model as a user
           // edit.
           instance.AssociatedObject.PasswordChanged -= instance.OnPasswordBoxValueChanged;
-          // A null ReceivedPassword makes GetInsecureString throw here, and that exception is not
-          // caught.
-          instance.AssociatedObject.Password = password.GetInsecureString();
+          // A null ReceivedPassword empties the box.
+          instance.AssociatedObject.Password = password == null ? string.Empty : password.GetInsecureString();
           instance.AssociatedObject.PasswordChanged += instance.OnPasswordBoxValueChanged;
         }
         catch (OutOfMemoryException) { }
