@@ -89,6 +89,11 @@ namespace SerialDevice
         public Card Card { get; set; }
 
         /// <summary>
+        /// The sensor's password, 0 unless set.
+        /// </summary>
+        public uint SensorPassword { get; set; }
+
+        /// <summary>
         /// The 556 bytes sent by the last template upload.
         /// </summary>
         public byte[] Template { get; private set; }
@@ -218,36 +223,30 @@ namespace SerialDevice
         }
 
         /// <summary>
-        /// text: byte count (2 decimal digits), password (hex, unpadded), XOR of the password's
-        /// lowest count bytes (hex, unpadded, so one or two digits).
+        /// text: byte count (2 decimal digits), the password's bytes (2 hex digits each), their XOR
+        /// (2 hex digits).
         /// </summary>
         private string SetPassword(string text)
         {
-            if (text.Length < 4 || !int.TryParse(text.Substring(0, 2), NumberStyles.None, null, out int count))
+            if (text.Length < 4 || !int.TryParse(text.Substring(0, 2), NumberStyles.None, null, out int count)
+                || text.Length != 2 * count + 4
+                || !ulong.TryParse(text.Substring(2, 2 * count), NumberStyles.AllowHexSpecifier, null, out ulong value)
+                || !byte.TryParse(text.Substring(text.Length - 2), NumberStyles.AllowHexSpecifier, null, out byte xor))
             {
                 return Failure;
             }
 
-            for (int xorDigits = 1; xorDigits <= 2; xorDigits++)
+            byte sum = 0;
+            for (int i = 0; i < count; i++)
             {
-                string digits = text.Substring(2, text.Length - 2 - xorDigits);
-                if (digits.Length / 2 == count
-                    && ulong.TryParse(digits, NumberStyles.AllowHexSpecifier, null, out ulong value)
-                    && byte.TryParse(text.Substring(text.Length - xorDigits), NumberStyles.AllowHexSpecifier, null, out byte xor))
-                {
-                    byte sum = 0;
-                    for (int i = 0; i < count; i++)
-                    {
-                        sum ^= (byte)(value >> (8 * i));
-                    }
-                    if (sum == xor)
-                    {
-                        password = value;
-                        return Success;
-                    }
-                }
+                sum ^= (byte)(value >> (8 * i));
             }
-            return Failure;
+            if (sum != xor)
+            {
+                return Failure;
+            }
+            password = value;
+            return Success;
         }
 
         /// <summary>
@@ -330,8 +329,8 @@ namespace SerialDevice
             switch (data[0])
             {
                 case 0x13:
-                    // Verify password: the sensor's password is 0.
-                    return data.Length == 5 && data[1] == 0 && data[2] == 0 && data[3] == 0 && data[4] == 0 ? Ok : Failed;
+                    // Verify password: four bytes, high byte first.
+                    return data.Length == 5 && (uint)(data[1] << 24 | data[2] << 16 | data[3] << 8 | data[4]) == SensorPassword ? Ok : Failed;
                 case 0x01:
                     return TakeImage();
                 case 0x02:

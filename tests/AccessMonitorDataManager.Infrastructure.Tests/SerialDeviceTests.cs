@@ -1,4 +1,10 @@
+using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using AccessMonitorDataManager.Infrastructure.Core.Logging;
@@ -49,7 +55,21 @@ namespace AccessMonitorDataManager.Infrastructure.Tests
             using (var helper = new SerialPortHelper(new NLogLogger()))
             {
                 Assert.False(await new NFCProvider(helper).FindDevice());
+                // The ports probed and left, such as the silent /dev/ttyS0, are not held.
+                Assert.Equal(0, OpenHandles("/dev/ttyS"));
             }
+        }
+
+        [Theory]
+        [InlineData(0xABCDEUL)]
+        [InlineData(0x12345678UL)]
+        public async Task PasswordsOfOddLengthOrSmallChecksumAreSentAsWholeBytes(ulong password)
+        {
+            device.Card = new Card { Number = 0xA1B2C3, State = CardState.Factory };
+
+            Assert.True(await nfcProvider.WriteDataOnCard("1234567", password, CancellationToken.None));
+
+            Assert.Equal(password, device.Card.Password);
         }
 
         [Fact]
@@ -119,6 +139,95 @@ namespace AccessMonitorDataManager.Infrastructure.Tests
                 };
 
                 Assert.Equal(RecognizeResult.Canceled, (await provider.StartRecognizing(cts.Token)).RecognizeResult);
+            }
+        }
+
+        [Fact]
+        public async Task EnrolmentOnASensorRefusingThePasswordIsAPortError()
+        {
+            var provider = new FingerprintsParserProvider(new NLogLogger(), fixture.Helper);
+            device.SensorPassword = 1;
+
+            var result = await provider.StartRecognizing(CancellationToken.None);
+            device.SensorPassword = 0;
+
+            Assert.Equal(RecognizeResult.PortError, result.RecognizeResult);
+        }
+
+        /// <summary>
+        /// How many of this process's open files are devices whose path starts with prefix.
+        /// </summary>
+        private static int OpenHandles(string prefix)
+        {
+            var target = new byte[256];
+            return Directory.GetFiles("/proc/self/fd").Count(fd =>
+            {
+                int length = (int)readlink(fd, target, (IntPtr)target.Length);
+                return length > 0 && Encoding.ASCII.GetString(target, 0, length).StartsWith(prefix);
+            });
+        }
+
+        [DllImport("libc")]
+        private static extern IntPtr readlink(string path, byte[] buffer, IntPtr size);
+    }
+
+    /// <summary>
+    /// Requests from one thread with a synchronization context, as the program's window thread,
+    /// in a class of its own: a request that never ends would hold the shared port helper.
+    /// </summary>
+    [Collection("Settings")]
+    public class SerialDeviceWindowThreadTests : IClassFixture<SerialDeviceFixture>
+    {
+        private readonly SerialDeviceFixture fixture;
+
+        public SerialDeviceWindowThreadTests(SerialDeviceFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        [Fact]
+        public void OverlappingReadsFromTheWindowThreadBothGetTheCard()
+        {
+            fixture.Device.Card = new Card { Number = 0xA1B2C3 };
+            var provider = new RFIDCardProvider(fixture.Helper);
+
+            var reads = OneThreadContext.Run(
+                () => Task.WhenAll(provider.RFIDCardCodeRead(CancellationToken.None), provider.RFIDCardCodeRead(CancellationToken.None)),
+                TimeSpan.FromSeconds(10));
+
+            Assert.NotNull(reads);
+            Assert.Equal(new[] { "A1B2C3", "A1B2C3" }, reads.Result);
+        }
+
+        /// <summary>
+        /// One thread that runs what is posted to it in turn, as a window's dispatcher does.
+        /// </summary>
+        private sealed class OneThreadContext : SynchronizationContext
+        {
+            private readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+
+            public override void Post(SendOrPostCallback d, object state) => queue.Add(() => d(state));
+
+            /// <summary>
+            /// Runs action on a new thread with this context; null when the thread has not finished
+            /// within timeout.
+            /// </summary>
+            public static Task<T> Run<T>(Func<Task<T>> action, TimeSpan timeout)
+            {
+                var context = new OneThreadContext();
+                Task<T> task = null;
+                var thread = new Thread(() =>
+                {
+                    SetSynchronizationContext(context);
+                    task = action();
+                    task.ContinueWith(t => context.queue.CompleteAdding(), TaskScheduler.Default);
+                    foreach (var work in context.queue.GetConsumingEnumerable())
+                    {
+                        work();
+                    }
+                }) { IsBackground = true };
+                thread.Start();
+                return thread.Join(timeout) ? task : null;
             }
         }
     }

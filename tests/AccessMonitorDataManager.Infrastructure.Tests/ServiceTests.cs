@@ -1,9 +1,14 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Reflection;
 using System.Security;
+using System.Threading;
 using System.Threading.Tasks;
+using System.Web;
 using AccessMonitorDataManager.Infrastructure.Core.Logging;
 using AccessMonitorDataManager.Infrastructure.Core.RequestSender;
 using AccessMonitorDataManager.Infrastructure.DataAccess;
@@ -147,6 +152,14 @@ namespace AccessMonitorDataManager.Infrastructure.Tests
         [Fact]
         public async Task SavedTenantRestoresTheHub()
         {
+            // The first choice of a hub on this account also makes the settings folder.
+            var company = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location).CompanyName;
+            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), company);
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
+
             var token = await SignIn(2);
 
             var restored = new HubsProvider(new SettingsProvider());
@@ -232,6 +245,32 @@ namespace AccessMonitorDataManager.Infrastructure.Tests
 
             Assert.False(response.IsSuccess);
             Assert.False(string.IsNullOrEmpty(response.Error.Message));
+        }
+
+        [Fact]
+        public async Task GetParametersAreSentAsGiven()
+        {
+            var handler = new RecordingHandler();
+            var request = new Request<string>(HttpMethod.Get, new Uri("http://localhost:1/v3/GetEmployees/"), new JsonParser<string>(), logger);
+            request.AddParameter("name", "Lee & \"Ann\" <x>");
+
+            await request.SetupRequest(handler);
+
+            Assert.Equal("Lee & \"Ann\" <x>", HttpUtility.ParseQueryString(handler.Uri.Query)["name"]);
+        }
+
+        /// <summary>
+        /// Keeps the address of the request it is handed and answers it with an empty 200.
+        /// </summary>
+        private sealed class RecordingHandler : DelegatingHandler
+        {
+            public Uri Uri { get; private set; }
+
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                Uri = request.RequestUri;
+                return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(string.Empty) });
+            }
         }
     }
 }

@@ -177,12 +177,14 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
                         else
                         {
                             this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerprintCapturingError);
+                            returnValue.RecognizeResult = RecognizeResult.RecognitionError;
                         }
                     }
                 }
                 else
                 {
                     this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.DeviceError);
+                    returnValue.RecognizeResult = RecognizeResult.PortError;
                 }
             }
             catch (SystemException sex)
@@ -221,7 +223,6 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
                     else
                     {
                         this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerPresented);
-                        this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerRemoved);
                     }
 
                     do
@@ -236,6 +237,12 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
                         returnValue = await this.GetFingerprint(returnValue);
                     } 
                     while (returnValue != isHaveToPutFinger);
+
+                    // The finger is reported removed once a poll has seen it lifted.
+                    if (!isHaveToPutFinger && !returnValue)
+                    {
+                        this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerRemoved);
+                    }
 
                     return returnValue;
                 });

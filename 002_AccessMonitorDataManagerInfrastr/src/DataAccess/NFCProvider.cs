@@ -231,11 +231,11 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
         /// <returns>Успешность выполнения операции</returns>
         private async Task<string> SetCardPassword(ulong password)
         {
-            // The password is written in hex with no padding. 0x1234 becomes "1234", and zero
-            // becomes "0".
+            // The password is written in hex, padded to whole bytes. 0x1234 becomes "1234", 0xABC
+            // becomes "0ABC", and zero becomes "00".
             var passwordString = string.Format("{0,0:X}", password);
-            // The byte count is half the number of hex digits, rounded down. For 0x1234 it is 2,
-            // and for 0xABC it is 1.
+            passwordString = passwordString.PadLeft(passwordString.Length + passwordString.Length % 2, '0');
+            // The byte count is half the number of hex digits. For 0x1234 and 0xABC it is 2.
             var passwordStringLength = passwordString.Length / 2;
             // Unlike the write command, the length is sent as two decimal digits, so 2 becomes
             // "02".
@@ -248,8 +248,8 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
                 xorByte ^= (byte)(password >> ((8 * i)));
             }
 
-            // The checksum is not padded, so a value of 0x05 is sent as "5".
-            var xorString = string.Format("{0,0:X}", xorByte);
+            // The checksum is sent as two hex digits, so a value of 0x05 is sent as "05".
+            var xorString = string.Format("{0,0:X2}", xorByte);
             var commandString = $"{SetPasswordCommandString}_{dataLength}{passwordString}{xorString}"; //Строка запроса
 
             return await serialPortHelper.SendRequestAsync(commandString, null, true);

@@ -87,9 +87,8 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
                 // requests use true.
                 var result = await serialPortHelper.SendRequestAsync(ReadRFIDCardCommadString, null, false);
                 // A valid reply begins with the 7-character tag and is followed by a 6-character
-                // code. A reply of 8 to 12 characters passes the length check, but the Substring
-                // call then throws.
-                if (result.Length > 7 && result.Substring(0, 7).Equals(RFIDCardParametrString))
+                // code; a shorter reply is polled again.
+                if (result.Length > 12 && result.Substring(0, 7).Equals(RFIDCardParametrString))
                     CurrentCardHash = result.Substring(7, 6);
             }
             while (string.IsNullOrEmpty(CurrentCardHash) && !token.IsCancellationRequested);

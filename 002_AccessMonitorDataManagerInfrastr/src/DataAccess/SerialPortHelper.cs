@@ -47,7 +47,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
         /// while holding it and C# forbids await inside lock. With one holder at a time, text and
         /// binary exchanges cannot interleave.
         /// </summary>
-        private readonly Semaphore semaphore;
+        private readonly SemaphoreSlim semaphore;
 
         private SerialPort serialPort;
 
@@ -66,7 +66,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
 
             adder = new byte[] { 0xFF, 0xFF, 0xFF, 0xFF };
 
-            semaphore = new Semaphore(1, 1);
+            semaphore = new SemaphoreSlim(1, 1);
 
             this.logger = logger;
         }
@@ -194,8 +194,9 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
                 {
                     this.serialPort = serialPort;
 
-                    // Saves the user settings on every successful search.
-                    LastUsedSerialPortName = currentPortName;
+                    // Saves the user settings on every successful search, with the name of the port
+                    // that answered.
+                    LastUsedSerialPortName = serialPort.PortName;
 
                     isDeviceAvailable = true;
                     break;
@@ -225,6 +226,12 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
                 {
                     result = tempSerialPort;
                 }
+            }
+
+            // A probed port that did not answer is released, unless it is the port already in use.
+            if (result == null && tempSerialPort != serialPort)
+            {
+                tempSerialPort.Dispose();
             }
 
             return result;
@@ -266,10 +273,10 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
                     flagIsDeviceFound = true;
                 }
             }
-            catch (UnauthorizedAccessException e)
+            catch (SystemException e)
             {
-                // Only this exception means not found; others from SendRequestAsync propagate out
-                // of IsDeviceAvailable.
+                // A port that refuses access, times out or fails to write is not the device, and the
+                // search goes on with the next port.
                 logger.Error(e);
                 flagIsDeviceFound = false;
             }
@@ -295,7 +302,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
 
             try
             {
-                semaphore.WaitOne();
+                await semaphore.WaitAsync();
 
                 // Fingerprint mode switches this same port to 57600, so each text request restores
                 // the card rate and timeouts.
@@ -448,8 +455,12 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
             //считываем в тампонный буфер буфер, соответствующий длинне ответа
             byte[] buffer = new byte[customAnswerSize];
 
-            // Read blocks up to ReadTimeout and throws TimeoutException if nothing arrives.
-            serialPort.Read(buffer, 0, customAnswerSize);
+            // Each Read blocks up to ReadTimeout and throws TimeoutException if nothing arrives;
+            // reads go on until the whole answer is in.
+            for (int count = 0; count < customAnswerSize;)
+            {
+                count += serialPort.Read(buffer, count, customAnswerSize - count);
+            }
 
             if (parseData)
             {
@@ -534,13 +545,13 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
 
             byte[] buffer = new byte[0];
 
-            // WaitOne blocks its thread, so the whole exchange runs on a pool thread rather than
+            // Wait blocks its thread, so the whole exchange runs on a pool thread rather than
             // the caller's.
             await Task.Run(async () =>
             {
                 try
                 {
-                    semaphore.WaitOne();
+                    semaphore.Wait();
 
                     //формируем пакет и отправляем массив в порт
                     var sendBuffer = CreatePackage(PID, lenth, data);

@@ -77,11 +77,9 @@ namespace AccessMonitorDataManager.Infrastructure.Core.RequestSender
         /// </summary>
         public void AddParameter(string key, string value)
         {
-            // Keys and values are HTML-encoded here, and URL-encoded again when SetupRequest
-            // rebuilds the query string.
-            var encodedKey = WebUtility.HtmlEncode(key);
-            var encodedValue = WebUtility.HtmlEncode(value);
-            parameters.Add(encodedKey, encodedValue);
+            // Keys and values are kept as given and URL-encoded when SetupRequest rebuilds the
+            // query string.
+            parameters.Add(key, value);
         }
     }
 
@@ -234,7 +232,7 @@ namespace AccessMonitorDataManager.Infrastructure.Core.RequestSender
                             logger.Error(ex);
                             response.Error = new RequestError()
                             {
-                                ErrorType = ErrorType.TaskCanceled,
+                                ErrorType = ErrorType.Network,
                                 Message = ex.Message
                             };
                         }
@@ -243,7 +241,7 @@ namespace AccessMonitorDataManager.Infrastructure.Core.RequestSender
                             logger.Error(exception);
                             response.Error = new RequestError()
                             {
-                                ErrorType = ErrorType.TaskCanceled,
+                                ErrorType = ErrorType.Parsing,
                                 Message = exception.Message
                             };
                         }
