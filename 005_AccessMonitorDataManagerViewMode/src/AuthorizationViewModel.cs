@@ -131,8 +131,8 @@ namespace AccessMonitorDataManager.ViewModels
         private string GetLoginInfo() => authorizeService.Login ?? string.Empty;
 
         /// <summary>
-        /// async void: exceptions from the connection check or Authorize are not returned to the
-        /// command and the busy flag stays set.
+        /// async void: exceptions from the connection check or Authorize are logged here and shown
+        /// as a connection error, and the busy flag is reset.
         /// </summary>
         private async void AuthorizeCommandExecute()
         {
@@ -142,29 +142,36 @@ namespace AccessMonitorDataManager.ViewModels
             IsError = false;
             IsInternetError = false;
 
-            if (await CheckInternetConnection())
+            try
             {
-                var authStatus = await authorizeService.Authorize(login, password);
-
-                if (authStatus)
+                if (await CheckInternetConnection())
                 {
-                    regionManager.RequestNavigate("MainRegion", new Uri("MainView", UriKind.Relative));
+                    var authStatus = await authorizeService.Authorize(login, password);
 
-                    // ClearPassword is pulsed true then false with a notification each time, so
-                    // the view sees a rising edge on every successful login and can clear its own
-                    // password box.
-                    ClearPassword = true;
-                    OnPropertyChanged(() => ClearPassword);
-                    // This empties the SecureString that was just passed to Authorize, so nothing
-                    // may use it after this point.
-                    Password.Clear();
-                    ClearPassword = false;
-                    OnPropertyChanged(() => ClearPassword);
+                    if (authStatus)
+                    {
+                        regionManager.RequestNavigate("MainRegion", new Uri("MainView", UriKind.Relative));
+
+                        // ClearPassword is pulsed true then false with a notification each time,
+                        // so the view sees a rising edge on every successful login and can clear
+                        // its own password box.
+                        ClearPassword = true;
+                        OnPropertyChanged(() => ClearPassword);
+                        // This empties the SecureString that was just passed to Authorize, so
+                        // nothing may use it after this point.
+                        Password.Clear();
+                        ClearPassword = false;
+                        OnPropertyChanged(() => ClearPassword);
+                    }
+                    else { IsError = true; }
                 }
-                else { IsError = true; }
+                else { IsInternetError = true; }
             }
-            else { IsInternetError = true; }
-            // Only reached when neither await throws; the flag is not reset by any other path.
+            catch (Exception e)
+            {
+                logger.Error(e);
+                IsInternetError = true;
+            }
             IsAuthProcess = false;
         }
 
