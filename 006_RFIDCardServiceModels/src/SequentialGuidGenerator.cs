@@ -18,9 +18,10 @@ namespace RFIDCardService.Models
             var randomBytes = new byte[10];
             RandomGenerator.GetBytes(randomBytes);
 
-            // Local time in milliseconds (10,000 ticks each). The bytes are reversed on
-            // little-endian machines so the most significant byte comes first.
-            var timestampBytes = BitConverter.GetBytes(DateTime.Now.Ticks / 10000);
+            // UTC time in milliseconds (10,000 ticks each), which never moves back with the local
+            // clock. The bytes are reversed on little-endian machines so the most significant
+            // byte comes first.
+            var timestampBytes = BitConverter.GetBytes(DateTime.UtcNow.Ticks / 10000);
             if (BitConverter.IsLittleEndian)
             {
                 Array.Reverse(timestampBytes);

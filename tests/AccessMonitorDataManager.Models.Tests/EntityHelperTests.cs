@@ -16,6 +16,17 @@ namespace AccessMonitorDataManager.Models.Tests
             Assert.Equal("0000000042", new RFIDCard { CardNumber = 42 }.CardNumberD10);
             Assert.Equal("Ann Lee", new Employee { FirstName = "Ann", LastName = "Lee" }.FullName);
             Assert.Equal("ABCD - EFGH", new ApiClient { SecureKey = "ABCDEFGHIJ" }.SplitedSecureKey);
+            Assert.Equal(string.Empty, new ApiClient().SplitedSecureKey);
+        }
+
+        [Fact]
+        public void SettingKeepsItsTenantInTheTenantEntityKey()
+        {
+            var setting = new Setting();
+
+            typeof(TenantEntity).GetProperty(nameof(TenantEntity.TenantId)).SetValue(setting, (short)3);
+
+            Assert.Equal(3, setting.TenantId);
         }
 
         [Fact]

@@ -22,6 +22,12 @@ namespace AccessMonitorDataManager.Models.Tests
                 {
                     copy = RoundTrip(original);
                 }
+
+                // The first copy has read the attachment's stream to its end.
+                using (var again = new SerializeableAttachment(attachment))
+                {
+                    Assert.Equal(content, ReadAll(again.GetAttachment().ContentStream));
+                }
             }
 
             using (copy)
@@ -32,6 +38,8 @@ namespace AccessMonitorDataManager.Models.Tests
                 Assert.Equal("text/plain", rebuilt.ContentType.MediaType);
                 Assert.Equal("part1", rebuilt.ContentId);
                 Assert.True(rebuilt.ContentDisposition.Inline);
+                Assert.DoesNotContain("date", rebuilt.ContentDisposition.ToString());
+                Assert.DoesNotContain("size", rebuilt.ContentDisposition.ToString());
                 Assert.Equal(content, ReadAll(rebuilt.ContentStream));
             }
         }
@@ -48,6 +56,14 @@ namespace AccessMonitorDataManager.Models.Tests
                 using (var original = new SerializeableAlternateView(view))
                 {
                     copy = RoundTrip(original);
+                }
+
+                // The first copy has read the view's and the resource's streams to their ends.
+                using (var again = new SerializeableAlternateView(view))
+                {
+                    var rebuiltAgain = again.GetAlternateView();
+                    Assert.Equal(html, ReadAll(rebuiltAgain.ContentStream));
+                    Assert.Equal(logo, ReadAll(rebuiltAgain.LinkedResources[0].ContentStream));
                 }
             }
 

@@ -66,7 +66,7 @@ namespace AccessMonitorDataManager.Models.Tests
 
         private static long Milliseconds48()
         {
-            return (DateTime.Now.Ticks / 10000) & 0xFFFFFFFFFFFF;
+            return (DateTime.UtcNow.Ticks / 10000) & 0xFFFFFFFFFFFF;
         }
     }
 }

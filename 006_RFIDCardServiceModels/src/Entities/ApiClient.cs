@@ -61,15 +61,15 @@ namespace RFIDCardService.Models.Entities
 
         /// <summary>
         /// Display form only, not stored. Example: "ABCDEFGHIJ" gives "ABCD - EFGH"; a trailing
-        /// part shorter than four is dropped, and a key under four characters gives an empty
-        /// string.
+        /// part shorter than four is dropped, and a key under four characters or none gives an
+        /// empty string.
         /// </summary>
         [NotMapped]
         public string SplitedSecureKey
         {
             get
             {
-                var splitKey = Split(SecureKey, 4);
+                var splitKey = Split(SecureKey ?? string.Empty, 4);
                 var joinedKey = string.Join(" - ", splitKey);
                 return joinedKey;
             }

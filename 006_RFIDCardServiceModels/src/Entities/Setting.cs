@@ -12,8 +12,6 @@ namespace RFIDCardService.Models.Entities
         [Column(TypeName = "nvarchar")]
         public string SettingKey { get; set; }
 
-        public short TenantId { get; set; }
-
         [StringLength(30)]
         [Column(TypeName = "nvarchar")]
         public string Value { get; set; }

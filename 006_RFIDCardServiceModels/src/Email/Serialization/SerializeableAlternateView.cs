@@ -31,11 +31,11 @@ namespace RFIDCardService.Models.Email.Serialization
 
             if (alternativeView.ContentStream != null)
             {
-                // The buffer is sized from the stream's Length, so the source stream must support
-                // Length. Reading starts at the stream's current position.
-                byte[] bytes = new byte[alternativeView.ContentStream.Length];
-                alternativeView.ContentStream.Read(bytes, 0, bytes.Length);
-                this.contentStream = new MemoryStream(bytes);
+                // The whole content is copied from its start, whatever the stream's position.
+                alternativeView.ContentStream.Position = 0;
+                this.contentStream = new MemoryStream();
+                alternativeView.ContentStream.CopyTo(this.contentStream);
+                this.contentStream.Position = 0;
             }
 
             // Each linked resource gets its own copy, owned by this object and disposed with it.

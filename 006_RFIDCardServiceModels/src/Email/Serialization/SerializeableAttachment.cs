@@ -34,11 +34,11 @@ namespace RFIDCardService.Models.Email.Serialization
 
             if (attachment.ContentStream != null)
             {
-                // The buffer is sized from the stream's Length, so the source stream must support
-                // Length. Reading starts at its current position.
-                byte[] bytes = new byte[attachment.ContentStream.Length];
-                attachment.ContentStream.Read(bytes, 0, bytes.Length);
-                this.contentStream = new MemoryStream(bytes);
+                // The whole content is copied from its start, whatever the stream's position.
+                attachment.ContentStream.Position = 0;
+                this.contentStream = new MemoryStream();
+                attachment.ContentStream.CopyTo(this.contentStream);
+                this.contentStream.Position = 0;
             }
         }
 

@@ -33,17 +33,30 @@ namespace RFIDCardService.Models.Email.Serialization
 
         /// <summary>
         /// Restores onto an existing instance rather than creating one. Any of the target's
-        /// parameters that are not captured here are kept.
+        /// parameters that are not captured here are kept. Dates and size that were never set
+        /// (minimum date, size -1) are not written.
         /// </summary>
         public void CopyTo(ContentDisposition contentDisposition)
         {
-            contentDisposition.CreationDate = creationDate;
+            if (creationDate != DateTime.MinValue)
+            {
+                contentDisposition.CreationDate = creationDate;
+            }
             contentDisposition.DispositionType = dispositionType;
             contentDisposition.FileName = fileName;
             contentDisposition.Inline = inline;
-            contentDisposition.ModificationDate = modificationDate;
-            contentDisposition.ReadDate = readDate;
-            contentDisposition.Size = size;
+            if (modificationDate != DateTime.MinValue)
+            {
+                contentDisposition.ModificationDate = modificationDate;
+            }
+            if (readDate != DateTime.MinValue)
+            {
+                contentDisposition.ReadDate = readDate;
+            }
+            if (size != -1)
+            {
+                contentDisposition.Size = size;
+            }
 
             // Captured parameters overwrite matching keys in the target, and the rest are added.
             parameters.CopyTo(contentDisposition.Parameters);

@@ -29,11 +29,11 @@ namespace RFIDCardService.Models.Email.Serialization
 
             if (linkedResource.ContentStream != null)
             {
-                // The buffer is sized from Length, so the source stream must support it. Reading
-                // starts at its current position.
-                byte[] bytes = new byte[linkedResource.ContentStream.Length];
-                linkedResource.ContentStream.Read(bytes, 0, bytes.Length);
-                this.contentStream = new MemoryStream(bytes);
+                // The whole content is copied from its start, whatever the stream's position.
+                linkedResource.ContentStream.Position = 0;
+                this.contentStream = new MemoryStream();
+                linkedResource.ContentStream.CopyTo(this.contentStream);
+                this.contentStream.Position = 0;
             }
         }
 
