@@ -32,8 +32,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
             var parser = new JsonParser<List<Employee>>();
             var header = GetHeader(accessToken);
             var request = new Request<List<Employee>>(HttpMethod.Get, uri, parser, logger, header);
-            var response = await Execute(request);
-            return response;
+            return await Execute(request);
         }
 
         public async Task<Response<ulong>> GetNFCPassword(string accessToken)
@@ -43,8 +42,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
             // The card password is parsed as an unsigned 64-bit number, so a negative or
             // non-numeric reply fails in the parser.
             var request = new Request<ulong>(HttpMethod.Get, uri, new JsonParser<ulong>(), logger, header);
-            var response = await Execute(request);
-            return response;
+            return await Execute(request);
         }
 
         public async Task<Response<string>> SendFingerprints(FingerprintForAdding sendingList, string accessToken)
@@ -60,8 +58,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
             {
                 PostContent = new StringContent(sendingListSerialized)
             };
-            var response = await Execute(request);
-            return response;
+            return await Execute(request);
         }
 
         public async Task<Response<string>> SendRFIDCard(RfidCardForAdding sendingRfidCard, string accessToken)
@@ -77,8 +74,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
             {
                 PostContent = new StringContent(sendingListSerialized)
             };
-            var response = await Execute(request);
-            return response;
+            return await Execute(request);
         }
 
         public async Task<Response<List<Hub>>> GetUserHubs(string accessToken)
@@ -86,8 +82,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
             var uri = GetUri("v3/GetUserHubs/");
             var header = GetHeader(accessToken);
             var request = new Request<List<Hub>>(HttpMethod.Get, uri, new JsonParser<List<Hub>>(), logger, header);
-            var response = await Execute(request);
-            return response;
+            return await Execute(request);
         }
 
         public async Task<Response<List<NearFieldCommunication>>> GenerateNewNfc(int employeeId, string accessToken)
@@ -101,8 +96,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
             {
                 PostContent = new StringContent(employeeId.ToString())
             };
-            var response = await Execute(request);
-            return response;
+            return await Execute(request);
         }
 
         /// <summary>
@@ -111,11 +105,10 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
         /// </summary>
         private static Dictionary<string, string> GetHeader(string accessToken)
         {
-            var header = new Dictionary<string, string>
+            return new Dictionary<string, string>
             {
                 { "Authorization", $"Bearer {accessToken}" }
             };
-            return header;
         }
 
         private Uri GetUri(string path)

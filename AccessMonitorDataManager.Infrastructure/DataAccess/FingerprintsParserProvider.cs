@@ -103,7 +103,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
                         {
                             if (!await this.GetFingerStateOnDevice(false, token))
                             {
-                                if (await this.GetFingerStateOnDevice(true, token, true))
+                                if (await this.GetFingerStateOnDevice(true, token))
                                 {
                                     if (await this.SaveFingerprintsToSlot(SecondSlot))
                                     {
@@ -111,7 +111,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
                                         {
                                             if (!await this.GetFingerStateOnDevice(false, token))
                                             {
-                                                if (await this.GetFingerStateOnDevice(true, token, true))
+                                                if (await this.GetFingerStateOnDevice(true, token))
                                                 {
                                                     // The third read overwrites slot 2, and the model is
                                                     // built again from slot 1 and the new slot 2
@@ -187,9 +187,9 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
                     returnValue.RecognizeResult = RecognizeResult.PortError;
                 }
             }
-            catch (SystemException sex)
+            catch (SystemException e)
             {
-                this.logger.Error(sex);
+                this.logger.Error(e);
                 this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.DeviceError);
                 returnValue.RecognizeResult = RecognizeResult.PortError;
             }
@@ -206,8 +206,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
         /// </summary>
         private async Task<bool> GetFingerStateOnDevice(
             bool isHaveToPutFinger,
-            CancellationToken token,
-            bool isNeedConfirmation = false)
+            CancellationToken token)
         {
             return await Task.Run(async () =>
                 {
@@ -216,9 +215,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
                     bool returnValue = !isHaveToPutFinger;
                     if (isHaveToPutFinger)
                     {
-                        this.RaiseFingerprintsDeviceState(isNeedConfirmation
-                            ? FingerprintsDeviceState.FingerAbsent
-                            : FingerprintsDeviceState.FingerAbsent);
+                        this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerAbsent);
                     }
                     else
                     {
@@ -254,8 +251,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
         private async Task<bool> SaveFingerprintsToSlot(byte slot)
         {
             this.RaiseFingerprintsDeviceState(FingerprintsDeviceState.FingerRecognized);
-            bool returnValue = await this.SaveFingerpint(slot);
-            return returnValue;
+            return await this.SaveFingerpint(slot);
         }
 
         /// <summary>
@@ -285,8 +281,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
         /// </returns>
         public async Task<bool> FindDevice()
         {
-            bool returnValue = await this.serialPortHelper.IsDeviceAvailable();
-            return returnValue;
+            return await this.serialPortHelper.IsDeviceAvailable();
         }
 
         /// <summary>
@@ -397,9 +392,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
         /// <returns></returns>
         private byte[] GetFingerprintBuffer()
         {
-            byte[] returnValue;
-            returnValue = this.serialPortHelper.ReadBuffer(TemplateBufferSize);
-            return returnValue;
+            return this.serialPortHelper.ReadBuffer(TemplateBufferSize);
         }
 
         #endregion Private Methods

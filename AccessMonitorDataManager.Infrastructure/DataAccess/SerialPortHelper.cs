@@ -284,11 +284,11 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
             return flagIsDeviceFound;
         }
 
-        public async Task<string> SendRequestAsync([NotNull] string pingCommandString, [CanBeNull] SerialPort serialPort = null, bool isCalledFromNFCProvider = false)
+        public async Task<string> SendRequestAsync([NotNull] string commandString, [CanBeNull] SerialPort serialPort = null, bool isCalledFromNFCProvider = false)
         {
-            if (pingCommandString == null)
+            if (commandString == null)
             {
-                throw new ArgumentNullException(nameof(pingCommandString));
+                throw new ArgumentNullException(nameof(commandString));
             }
 
             if (serialPort == null)
@@ -311,7 +311,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
                 serialPort.WriteTimeout = 400;
 
                 //выводим строку
-                serialPort.WriteLine(pingCommandString);
+                serialPort.WriteLine(commandString);
 
                 //счётчик таймаута
                 var count = 0;
@@ -356,7 +356,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
         
         #endregion Port Search
 
-        #region Fingerflints methods
+        #region Fingerprints methods
 
         /// <summary>
         /// Opens nothing: it switches the port found by IsDeviceAvailable to 57600 with 100 ms
@@ -604,7 +604,7 @@ namespace AccessMonitorDataManager.Infrastructure.DataAccess
             return buffer ?? throw new InvalidOperationException(nameof(buffer));
         }
 
-        #endregion Fingerflints methods
+        #endregion Fingerprints methods
 
         public void Dispose()
         {

@@ -184,27 +184,23 @@ namespace AccessMonitorDataManager.Infrastructure.Core.RequestSender
                             {
                                 if (httpResponse != null)
                                 {
-                                    using (httpResponse)
+                                    if (httpResponse.IsSuccessStatusCode && httpResponse.Content != null)
                                     {
-                                        if (httpResponse.IsSuccessStatusCode && httpResponse.Content != null)
+                                        var httpContent = await httpResponse.Content.ReadAsStringAsync();
+                                        // The parser's result replaces the local Response
+                                        // wholesale, so any Error from here on comes from the
+                                        // parser.
+                                        response = parser.Parse(httpContent);
+                                    }
+                                    else
+                                    {
+                                        // Non-success statuses become Unknown with the status
+                                        // code, and Message stays null.
+                                        response.Error = new RequestError()
                                         {
-                                            var httpContent = await httpResponse.Content.ReadAsStringAsync();
-                                            // The parser's result replaces the local Response
-                                            // wholesale, so any Error from here on comes from the
-                                            // parser.
-                                            response = parser.Parse(httpContent);
-                                        }
-                                        else
-                                        {
-                                            // Non-success statuses become Unknown with the status
-                                            // code, and Message stays null.
-                                            var erroCode = httpResponse.StatusCode;
-                                            response.Error = new RequestError()
-                                            {
-                                                ErrorType = ErrorType.Unknown,
-                                                ErrorCode = erroCode
-                                            };
-                                        }
+                                            ErrorType = ErrorType.Unknown,
+                                            ErrorCode = httpResponse.StatusCode
+                                        };
                                     }
                                 }
                                 else
