@@ -22,7 +22,7 @@ namespace RFIDCardService.Models
         /// Removed null.
         /// </summary>
         public FingerprintResponse(
-            int totalСount, 
+            int totalCount, 
             Dictionary<int, byte[]> fingerprints, 
             List<int> disableHardwareIndexes, 
             DateTime timestamp,
@@ -31,7 +31,7 @@ namespace RFIDCardService.Models
 
             // Uppercase hex without dashes: {0x1A, 0x2B} gives "1A2B".
             Hash = BitConverter.ToString(hash).Replace("-", string.Empty);
-            TotalCount = totalСount;
+            TotalCount = totalCount;
             Timestamp = timestamp.ToString(Constants.DateTimeFormatFingerprints, CultureInfo.InvariantCulture);
 
             if (fingerprints.Count != 0)
@@ -41,7 +41,7 @@ namespace RFIDCardService.Models
                 Added = new List<string> { string.Join(",", addedFingerprints) };
             }
 
-            // Counts the entries passed in here, independent of totalСount.
+            // Counts the entries passed in here, independent of totalCount.
             AmountOfActive = fingerprints.Count;
             AmountOfRemoved = disableHardwareIndexes.Count;
 

@@ -20,12 +20,12 @@ namespace RFIDCardService.Models.Attributes
             if (rawValue != null)
             {
                 // Only the first submitted value for the property name is read.
-                var rawttrValue = (string[])rawValue.RawValue;
-                var errorCultureResult = rawttrValue.First();
+                var submittedValues = (string[])rawValue.RawValue;
+                var firstValue = submittedValues.First();
 
                 // The value must be a whole tick count. Text that does not parse leaves the
                 // property unset and returns false. A count outside the DateTime range throws.
-                if (long.TryParse(errorCultureResult, out var ticks))
+                if (long.TryParse(firstValue, out var ticks))
                 {
                     var date = new DateTime(ticks);
                     propertyDescriptor.SetValue(bindingContext.Model, date);

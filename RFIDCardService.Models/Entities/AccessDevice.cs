@@ -57,16 +57,16 @@ namespace RFIDCardService.Models.Entities
         /// Each password is limited to 0–9999, so it always fits in a short. The nullable New...
         /// variants are only range-checked when they hold a value, because null passes Range.
         /// </summary>
-        [Range(0d, 9999d, ErrorMessageResourceName = "TheFieldMustBeBetweenRangePattern", ErrorMessageResourceType = typeof(CommonResources))]
+        [Range(0d, Constants.MaxPassValue, ErrorMessageResourceName = "TheFieldMustBeBetweenRangePattern", ErrorMessageResourceType = typeof(CommonResources))]
         public short GeneralPassword { get; set; }
 
-        [Range(0d, 9999d, ErrorMessageResourceName = "TheFieldMustBeBetweenRangePattern", ErrorMessageResourceType = typeof(CommonResources))]
+        [Range(0d, Constants.MaxPassValue, ErrorMessageResourceName = "TheFieldMustBeBetweenRangePattern", ErrorMessageResourceType = typeof(CommonResources))]
         public short ConfigurationPassword { get; set; }
 
-        [Range(0d, 9999d, ErrorMessageResourceName = "TheFieldMustBeBetweenRangePattern", ErrorMessageResourceType = typeof(CommonResources))]
+        [Range(0d, Constants.MaxPassValue, ErrorMessageResourceName = "TheFieldMustBeBetweenRangePattern", ErrorMessageResourceType = typeof(CommonResources))]
         public short? NewGeneralPassword { get; set; }
 
-        [Range(0d, 9999d, ErrorMessageResourceName = "TheFieldMustBeBetweenRangePattern", ErrorMessageResourceType = typeof(CommonResources))]
+        [Range(0d, Constants.MaxPassValue, ErrorMessageResourceName = "TheFieldMustBeBetweenRangePattern", ErrorMessageResourceType = typeof(CommonResources))]
         public short? NewConfigurationPassword { get; set; }
 
         /// <summary>

@@ -70,8 +70,7 @@ namespace RFIDCardService.Models.Entities
             get
             {
                 var splitKey = Split(SecureKey ?? string.Empty, 4);
-                var joinedKey = string.Join(" - ", splitKey);
-                return joinedKey;
+                return string.Join(" - ", splitKey);
             }
         }
 

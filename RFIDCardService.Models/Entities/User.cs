@@ -34,8 +34,7 @@ namespace RFIDCardService.Models.Entities
         /// </summary>
         public async Task<ClaimsIdentity> GenerateCookieUserIdentityAsync(UserManager<User> manager)
         {
-            var userIdentity = await manager.CreateIdentityAsync(this, DefaultAuthenticationTypes.ApplicationCookie);
-            return userIdentity;
+            return await manager.CreateIdentityAsync(this, DefaultAuthenticationTypes.ApplicationCookie);
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace RFIDCardService.Models.Reports
             // This is an inner join on Employee.Id = ToWhomId. Employees without a note are
             // missing from the dictionary but stay in AbsentEmployees, and notes for employees not
             // in the list are dropped.
-            var kyevalues = employees
+            var employeeNotePairs = employees
                 .Join(inner: absentEmployeeNotes,
                       outerKeySelector: c => c.Id,
                       innerKeySelector: c => c.ToWhomId,
@@ -32,7 +32,7 @@ namespace RFIDCardService.Models.Reports
 
             // Keys are matched by Id, so two notes for the same employee make ToDictionary throw
             // ArgumentException.
-            this.AbsentEmployeesNotes = kyevalues.ToDictionary(c => c.Key, c => c.Value, new EmployeeNoteComparer());
+            this.AbsentEmployeesNotes = employeeNotePairs.ToDictionary(c => c.Key, c => c.Value, new EmployeeNoteComparer());
             this.AbsentEmployees = employees;
             this.Date = date;
         }
