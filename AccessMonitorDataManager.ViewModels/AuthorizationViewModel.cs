@@ -4,6 +4,7 @@ using Prism.Commands;
 using Prism.Regions;
 using AccessMonitorDataManager.Infrastructure.Core.Interfaces;
 using AccessMonitorDataManager.Infrastructure.DataAccess;
+using AccessMonitorDataManager.Models;
 using AccessMonitorDataManager.Models.EventArgs;
 
 namespace AccessMonitorDataManager.ViewModels
@@ -150,7 +151,7 @@ namespace AccessMonitorDataManager.ViewModels
 
                     if (authStatus)
                     {
-                        regionManager.RequestNavigate("MainRegion", new Uri("MainView", UriKind.Relative));
+                        regionManager.RequestNavigate(Constants.MainRegionName, new Uri(ViewsNames.MainViewName, UriKind.Relative));
 
                         // ClearPassword is pulsed true then false with a notification each time,
                         // so the view sees a rising edge on every successful login and can clear

@@ -107,7 +107,7 @@ namespace AccessMonitorDataManager.ViewModels
         private DelegateCommand showSettingsCommand = null;
         private DelegateCommand onLoadedCommand = null;
         private DelegateCommand<string> searchCommand = null;
-        private DelegateCommand openFingerprintListCommmand = null;
+        private DelegateCommand openFingerprintListCommand = null;
         private DelegateCommand closeFingerprintListCommand = null;
         private DelegateCommand startNFCOperationCommand = null;
         private DelegateCommand addRFIDCardCommand = null;
@@ -402,7 +402,7 @@ namespace AccessMonitorDataManager.ViewModels
 
         public DelegateCommand<string> SearchCommand { get => searchCommand ?? throw new InvalidOperationException("[NullGuard] Return value of property 'Prism.Commands.DelegateCommand`1<System.String> AccessMonitorDataManager.ViewModels.MainViewModel::SearchCommand()' is null."); private set => searchCommand = value; }
 
-        public DelegateCommand OpenFingerprintListCommand { get => openFingerprintListCommmand ?? throw new InvalidOperationException("[NullGuard] Return value of property 'Prism.Commands.DelegateCommand AccessMonitorDataManager.ViewModels.MainViewModel::OpenFingerprintListCommand()' is null."); private set => openFingerprintListCommmand = value; }
+        public DelegateCommand OpenFingerprintListCommand { get => openFingerprintListCommand ?? throw new InvalidOperationException("[NullGuard] Return value of property 'Prism.Commands.DelegateCommand AccessMonitorDataManager.ViewModels.MainViewModel::OpenFingerprintListCommand()' is null."); private set => openFingerprintListCommand = value; }
 
         public DelegateCommand CloseFingerprintListCommand { get => closeFingerprintListCommand ?? throw new InvalidOperationException("[NullGuard] Return value of property 'Prism.Commands.DelegateCommand AccessMonitorDataManager.ViewModels.MainViewModel::CloseFingerprintListCommand()' is null."); private set => closeFingerprintListCommand = value; }
 
@@ -452,7 +452,7 @@ namespace AccessMonitorDataManager.ViewModels
             // skipped, so one busy or missing port never stops construction.
             foreach (var name in SerialPort.GetPortNames())
             {
-                port = new SerialPort(name, 115200);
+                port = new SerialPort(name, SerialPortHelper.CardsBaudRate);
                 try
                 {
                     port.Open();
@@ -495,7 +495,7 @@ namespace AccessMonitorDataManager.ViewModels
                     CurrentEmployee = null;
                     Employees = null;
                     StatusText = string.Empty;
-                    regionManager.RequestNavigate("MainRegion", "AuthorizationView");
+                    regionManager.RequestNavigate(Constants.MainRegionName, ViewsNames.AuthorizationViewName);
                     break;
 
                 default:
@@ -506,7 +506,7 @@ namespace AccessMonitorDataManager.ViewModels
 
         private void ShowSettingsCommandExecute()
         {
-            regionManager.RequestNavigate("MainRegion", new Uri("SettingsView", UriKind.Relative));
+            regionManager.RequestNavigate(Constants.MainRegionName, new Uri(ViewsNames.SettingsViewName, UriKind.Relative));
         }
 
         private async void OnLoadedCommandExecute()
@@ -805,10 +805,10 @@ namespace AccessMonitorDataManager.ViewModels
 
                 if (await authorizeService.RefreshTokenIfExpired())
                 {
-                    var addEmployeeResponse =
+                    var sendFingerprintsResponse =
                         await dataService.SendFingerprints(sendingList, authorizeService.ActiveToken.AccessToken);
 
-                    if (addEmployeeResponse.IsSuccess)
+                    if (sendFingerprintsResponse.IsSuccess)
                     {
                         // The new fingerprint is added to the local model (date and description,
                         // no data) so the list shows it without a reload. This must happen before
@@ -823,10 +823,10 @@ namespace AccessMonitorDataManager.ViewModels
                         // A failed send offers the retry as a fresh recognition, not a resend of
                         // the same data.
                         HandleSomethingWrongError(StartRecognizeCommandExecute);
-                        HandleResponseError(addEmployeeResponse);
+                        HandleResponseError(sendFingerprintsResponse);
                     }
 
-                    if (addEmployeeResponse.IsSuccess)
+                    if (sendFingerprintsResponse.IsSuccess)
                     {
                         ShowMessage(true, Resources.FingerSuccessAddString);
                     }
@@ -999,8 +999,6 @@ namespace AccessMonitorDataManager.ViewModels
                                     var response =
                                         await dataService.SendRFIDCard(requestModel, authorizeService.ActiveToken.AccessToken);
 
-                                    bool isSuccess = response.IsSuccess;
-
                                     // A 409 Conflict means the card already belongs to someone.
                                     // The state switches to RFIDCardOverride and waits for the
                                     // user's answer through OverrideRFIDCardCommand, with the list
@@ -1011,7 +1009,7 @@ namespace AccessMonitorDataManager.ViewModels
                                     }
                                     else
                                     {
-                                        if (isSuccess)
+                                        if (response.IsSuccess)
                                         {
                                             StatusText = Resources.RFIDCardSuccessString;
                                             ShowMessage(true, Resources.RFIDCardSuccessString);
@@ -1065,7 +1063,7 @@ namespace AccessMonitorDataManager.ViewModels
             // Eight digits with the top bit set, e.g. "FFFFFFFF", give a negative number (-1).
             int cardNumber = int.Parse(cardHash, NumberStyles.HexNumber);
 
-            var requestModel = new RfidCardForAdding()
+            return new RfidCardForAdding()
             {
                 EmployeeId = CurrentEmployee.Id,
                 RFIDCard = new RFIDCard
@@ -1074,8 +1072,6 @@ namespace AccessMonitorDataManager.ViewModels
                 },
                 Override = isOverride
             };
-
-            return requestModel;
         }
 
         /// <summary>
@@ -1416,7 +1412,7 @@ namespace AccessMonitorDataManager.ViewModels
                     // WaitForRecognition turns null into false, and any later one turns false into
                     // true. So the device has to ask for the finger twice before a mismatch counts
                     // as a second-confirmation step.
-                    secondConfirmation = secondConfirmation != null ? true : false;
+                    secondConfirmation = secondConfirmation != null;
                     break;
 
                 case FingerprintsDeviceState.TemplateCreatedSuccessfully:
@@ -1509,13 +1505,13 @@ namespace AccessMonitorDataManager.ViewModels
             IsListActionAvailable = false;
 
             var currentEntry = navigationContext.NavigationService.Journal.CurrentEntry;
-            string navigationEntriyUri = currentEntry.Uri.OriginalString;
+            string navigationEntryUri = currentEntry.Uri.OriginalString;
 
             if (await CheckInternetConnection())
             {
-                if (!string.IsNullOrWhiteSpace(navigationEntriyUri))
+                if (!string.IsNullOrWhiteSpace(navigationEntryUri))
                 {
-                    if (navigationEntriyUri == "SettingsView")
+                    if (navigationEntryUri == ViewsNames.SettingsViewName)
                     {
                         await UpdateEmployees();
                     }

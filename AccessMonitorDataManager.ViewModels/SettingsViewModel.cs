@@ -87,7 +87,7 @@ namespace AccessMonitorDataManager.ViewModels
                 }
             }
 
-            regionManager.RequestNavigate("MainRegion", new Uri("MainView", UriKind.Relative));
+            regionManager.RequestNavigate(Constants.MainRegionName, new Uri(ViewsNames.MainViewName, UriKind.Relative));
         }
     }
 }

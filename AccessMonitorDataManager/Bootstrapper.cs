@@ -4,6 +4,7 @@ using AccessMonitorDataManager.Infrastructure.Core.Logging;
 using AccessMonitorDataManager.Infrastructure.DataAccess;
 using AccessMonitorDataManager.Infrastructure.DataAccess.Interfaces;
 using AccessMonitorDataManager.Controls.Dialogs;
+using AccessMonitorDataManager.Models;
 using AccessMonitorDataManager.ViewModels;
 using System.Windows;
 using AccessMonitorDataManager.Views.SettingsView;
@@ -62,11 +63,11 @@ namespace AccessMonitorDataManager
                 if (!authorizeService.IsAuthorized)
                 {
                     if (e.ModuleInfo.ModuleName == "AuthorizationModule")
-                        regionManager.RequestNavigate("MainRegion", nameof(Views.AuthorizationView.AuthorizationView));
+                        regionManager.RequestNavigate(Constants.MainRegionName, nameof(Views.AuthorizationView.AuthorizationView));
                 }
                 else if(e.ModuleInfo.ModuleName == "MainModule")
                 {
-                    regionManager.RequestNavigate("MainRegion", nameof(Views.MainView.MainView));
+                    regionManager.RequestNavigate(Constants.MainRegionName, nameof(Views.MainView.MainView));
                 }
             };
 

@@ -7,7 +7,7 @@ using System.Windows.Controls;
 namespace AccessMonitorDataManager.Controls.Dialogs
 {
     /// <summary>
-    /// Asks whether to save changes. Each button completes DismissTaskSource with Ok or Cancel.
+    /// Asks whether to save changes. Each button completes DismissTaskSource with Yes or Canceled.
     /// </summary>
     public class SaveChangesDialog : BaseDialogControl<string>, ISaveChangesDialog
     {
@@ -56,7 +56,7 @@ namespace AccessMonitorDataManager.Controls.Dialogs
 
         private void OnNoClick(object sender, RoutedEventArgs e)
         {
-            // "No" is reported as Cancel. TrySetResult makes any click after the first a no-op
+            // "No" is reported as Canceled. TrySetResult makes any click after the first a no-op
             // instead of an exception.
             DismissTaskSource.TrySetResult(new DialogResult(){OperationResult = OperationResult.Canceled });
         }

@@ -1,6 +1,7 @@
 namespace AccessMonitorDataManager.Views.AuthorizationView
 {
     using System;
+    using Models;
     using Prism.Modularity;
     using Prism.Regions;
 
@@ -23,7 +24,7 @@ namespace AccessMonitorDataManager.Views.AuthorizationView
         /// </summary>
         public void Initialize()
         {
-            regionViewRegistry.RegisterViewWithRegion("MainRegion", typeof(AuthorizationView));
+            regionViewRegistry.RegisterViewWithRegion(Constants.MainRegionName, typeof(AuthorizationView));
         }
     }
 }

@@ -1,6 +1,7 @@
 namespace AccessMonitorDataManager.Views.MainView
 {
     using System;
+    using Models;
     using Prism.Modularity;
     using Prism.Regions;
 
@@ -28,7 +29,7 @@ namespace AccessMonitorDataManager.Views.MainView
         /// </summary>
         public void Initialize()
         {
-            regionViewRegistry.RegisterViewWithRegion("MainRegion", typeof(MainView));
+            regionViewRegistry.RegisterViewWithRegion(Constants.MainRegionName, typeof(MainView));
         }
     }
 }

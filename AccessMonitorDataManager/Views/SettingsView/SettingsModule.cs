@@ -1,4 +1,5 @@
 using System;
+using AccessMonitorDataManager.Models;
 using AccessMonitorDataManager.ViewModels;
 using Unity;
 using Prism.Modularity;
@@ -22,7 +23,7 @@ namespace AccessMonitorDataManager.Views.SettingsView
         {
             // SettingsView is added to "MainRegion" when that region is created, without any
             // navigation request.
-            regionViewRegistry.RegisterViewWithRegion("MainRegion", typeof(SettingsView));
+            regionViewRegistry.RegisterViewWithRegion(Constants.MainRegionName, typeof(SettingsView));
         }
     }
 }
